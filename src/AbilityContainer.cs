@@ -10,8 +10,7 @@ using UnityEngine.UI;
 public class AbilityContainer : MonoBehaviour, IPointerDownHandler, IBeginDragHandler, IEndDragHandler, IDragHandler, IPointerEnterHandler, IPointerExitHandler
 {
     /// <summary>
-    /// Registry of every node, filled in Awake. Destroyed entries are pruned only lazily, inside
-    /// GetNearest.
+    /// Registry of every node: added in Awake, removed in OnDestroy.
     /// </summary>
     public static List<AbilityContainer> abilityContainers = new List<AbilityContainer>();
     public string abilityName;
@@ -47,6 +46,11 @@ public class AbilityContainer : MonoBehaviour, IPointerDownHandler, IBeginDragHa
     {
         abilityContainers.Add(this);
         rectTransform = GetComponent<RectTransform>();
+    }
+
+    private void OnDestroy()
+    {
+        abilityContainers.Remove(this);
     }
 
     private void Update()

@@ -32,7 +32,12 @@ namespace UnityEngine
                 g.transform.parent = null;
                 foreach (var child in g.transform.children.ToList())
                     Destroy(child.gameObject);
-                g.components.ForEach(x => x.destroyed = true);
+                foreach (var x in g.components)
+                {
+                    if (x is MonoBehaviour m && m.awake)
+                        Engine.Send(m, "OnDestroy");
+                    x.destroyed = true;
+                }
             }
             o.destroyed = true;
         }

@@ -122,6 +122,10 @@ public class ScriptsTests
     [Fact]
     public void FinalRunsTheMatchingCraftOrShowsTheClueForThreeSeconds()
     {
+        // A linked pair from a scene that is gone adds nothing to the graph.
+        var old = Add(1, 2);
+        old[0].MakeConnection(old[1]);
+        old.ToList().ForEach(node => Object.Destroy(node.gameObject));
         var nodes = Add(0, 1, 2);
         var clue = scene.abilityController.onOutOffClue;
         var crafted = 0;
