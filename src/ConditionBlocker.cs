@@ -31,14 +31,12 @@ public class ConditionBlocker : MonoBehaviour
             return;
         }
         int sum = 0;
-        // isAny stays true only when none of the conditions are met. Any fires on !isAny, Non on
-        // isAny.
-        bool isAny = true;
+        bool isNone = true;
         foreach(var x in conditions)
         {
             if (DialogeController.conditions.Contains(x))
             {
-                isAny = false;
+                isNone = false;
                 break;
             }
         }
@@ -60,13 +58,13 @@ public class ConditionBlocker : MonoBehaviour
                 }
                 break;
             case CheckType.Any:
-                if (!isAny)
+                if (!isNone)
                 {
                     ChangeState();
                 }
                 break;
             case CheckType.Non:
-                if (isAny)
+                if (isNone)
                 {
                     ChangeState();
                 }
