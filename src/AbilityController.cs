@@ -77,19 +77,19 @@ public class AbilityController : MonoBehaviour
     {
         foreach (var ac in abilityCrafts)
         {
-            var diff = true;
+            var same = true;
             if (ac.craftStruct.Count == currentGraph.Count)
             {
                 for (int i = 0; i < currentGraph.Count; i++)
                 {
                     if (ac.craftStruct[i] != currentGraph[i])
                     {
-                        diff = false;
+                        same = false;
                         break;
                     }
                 }
 
-                if (diff)
+                if (same)
                     return ac.craftName;
             }
         }
