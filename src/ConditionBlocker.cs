@@ -87,6 +87,6 @@ public class ConditionBlocker : MonoBehaviour
             return;
         }
 
-        targetObject.gameObject.SetActive(unLock);
+        targetObject.SetActive(unLock);
     }
 }

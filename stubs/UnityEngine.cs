@@ -99,7 +99,6 @@ namespace UnityEngine
             transform = (Transform)AddComponent(transformType.Length > 0 ? transformType[0] : typeof(Transform));
         }
 
-        public GameObject gameObject => this;
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
