@@ -127,9 +127,7 @@ public class AbilityContainer : MonoBehaviour, IPointerDownHandler, IBeginDragHa
         if (nearAbilityContainer == null)
             return;
 
-        ConnectionData data = nearAbilityContainer.CheckConnectivity(this);
-
-        if (CheckConnectivity(nearAbilityContainer) == null && data == null)
+        if (CheckConnectivity(nearAbilityContainer) == null && nearAbilityContainer.CheckConnectivity(this) == null)
         {
             if (connectionDatas.Count >= maxConnection || nearAbilityContainer.connectionDatas.Count >= nearAbilityContainer.maxConnection)
                 return;
