@@ -174,10 +174,10 @@ public class AbilityContainer : MonoBehaviour, IPointerDownHandler, IBeginDragHa
     }
 
     /// <summary>
-    /// Nearest other node to positon, or null if none is within maxDistance. A distance equal to
+    /// Nearest other node to position, or null if none is within maxDistance. A distance equal to
     /// maxDistance still counts.
     /// </summary>
-    public AbilityContainer GetNearest(Vector2 positon, float maxDistance)
+    public AbilityContainer GetNearest(Vector2 position, float maxDistance)
     {
         // Sentinel above any real distance. With no other nodes it exceeds maxDistance and null is
         // returned.
@@ -197,7 +197,7 @@ public class AbilityContainer : MonoBehaviour, IPointerDownHandler, IBeginDragHa
             }
             else
             {
-                float dist = Vector2.Distance(abilityContainers[i].rectTransform.anchoredPosition, positon);
+                float dist = Vector2.Distance(abilityContainers[i].rectTransform.anchoredPosition, position);
                 if (dist < mindistance)
                 {
                     mindistance = dist;
